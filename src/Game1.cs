@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -55,6 +54,11 @@ namespace RollConcept
         /// </summary>
         protected override void Initialize()
         {
+            // Applied again now that the device exists, so the multisample count is clamped to what
+            // the device supports before AssetCreator reads it for its render targets.
+            graphics.PreferMultiSampling = true;
+            graphics.ApplyChanges();
+
             // This runs before base.Initialize, which is where LoadContent creates spriteBatch.
             // Anything built during resource loading therefore cannot use it.
             Resources.LoadResources(this);

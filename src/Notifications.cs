@@ -5,7 +5,8 @@ using Microsoft.Xna.Framework;
 namespace RollConcept
 {
     /// <summary>
-    /// Times are counted in Update calls: seconds times 60. curTime starts at -fadeInTime, so a
+    /// Times are counted in 60-fps frames: seconds times 60, and each Update adds the frames that
+    /// have passed (Resources.deltaFps). curTime starts at -fadeInTime, so a
     /// negative value means fading in, 0 to maxTime means fully shown, and maxTime to maxTime +
     /// fadeOutTime means fading out.
     /// </summary>
@@ -39,7 +40,7 @@ namespace RollConcept
 
         public void Update()
         {
-            curTime++;
+            curTime += Resources.deltaFps;
             if (curTime >= maxTime + fadeOutTime)
             {
                 isDead = true;
