@@ -17,13 +17,16 @@ namespace RollConcept.Tests
     {
         public readonly string ShippedLevel = Path.Combine(AppContext.BaseDirectory, "test.txt");
         public Game1 Game;
+        public State FirstState;
         public string Window;
 
         public GameFixture()
         {
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("rollconcept").FullName);
             new Thread(() => { Game = new Game1(); Game.Run(); }) { IsBackground = true }.Start();
+            // Game1 writes the title in its first Update.
             WaitFor(() => Game?.Window?.Title?.StartsWith("RollConcept - ") == true, 30);
+            FirstState = StateManager.currentState;
             Window = Xdo("search --sync --name RollConcept").Split('\n')[0];
             Xdo("windowfocus --sync " + Window);
             Xdo("mousemove --window " + Window + " 700 600");

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -22,7 +23,7 @@ namespace RollConcept.Tests
         [Fact]
         public void StartOpensTheMenuInItsWindow()
         {
-            Assert.IsType<MenuState>(StateManager.currentState);
+            Assert.Same(Resources.menuState, game.FirstState);
             Assert.Matches(@"^RollConcept - [0-9.]+ FPS$", GameFixture.Xdo("getwindowname " + game.Window));
             Assert.Contains("Geometry: 1440x900", GameFixture.Xdo("getwindowgeometry " + game.Window));
         }
@@ -69,13 +70,13 @@ namespace RollConcept.Tests
             game.Click(150, 500);
             game.Click(350, 500);
             game.Click(350, 500, 3);
-            Assert.Equal("Curve_End", GameFixture.Field<object>(Resources.editState, "currentType").ToString());
+            Assert.Equal("Curve_End", EditMode());
             game.Click(400, 700);
             game.Click(100, 700);
             game.Click(100, 700, 3);
             GameFixture.WaitFor(() => shapes.Count == before + 1, 5);
             Assert.Equal(35, shapes[before].vertices.Count);
-            Assert.Equal("Curve", GameFixture.Field<object>(Resources.editState, "currentType").ToString());
+            Assert.Equal("Curve", EditMode());
             Thread.Sleep(100);
             Assert.NotEqual(background, game.Pixel(250, 650));
 
@@ -89,29 +90,6 @@ namespace RollConcept.Tests
             Assert.Equal(new[] { new Vector2(400, 700), new Vector2(250, 800), new Vector2(100, 700) }, shapes[before + 1].vertices);
         }
 
-        private Body StartPlayOnShippedFloor()
-        {
-            File.Copy(game.ShippedLevel, "test.txt", true);
-            game.Press("space");
-            GameFixture.WaitFor(() => StateManager.currentState == Resources.playingState, 5);
-            Body ball = GameFixture.Field<Body>(Resources.playingState, "circleBody");
-            // The floor's top is at 200 px, 3.125 m; the ball's radius is 0.5 m.
-            GameFixture.WaitFor(() => ball.LinearVelocity.Length() < 0.05f && System.Math.Abs(ball.Position.Y - 2.625f) < 0.05f, 10);
-            return ball;
-        }
-
-        private List<LevelShape> OpenEditorIn(string mode)
-        {
-            game.Press("Control_L");
-            GameFixture.WaitFor(() => StateManager.currentState == Resources.editState, 5);
-            if (GameFixture.Field<object>(Resources.editState, "currentType").ToString() != mode)
-            {
-                game.Press("Shift_L");
-            }
-            Assert.Equal(mode, GameFixture.Field<object>(Resources.editState, "currentType").ToString());
-            return GameFixture.Field<List<LevelShape>>(Resources.editState, "levelShapes");
-        }
-
         [Fact]
         public void PlayDropsBallOntoShippedFloorAndKeysRollAndLiftIt()
         {
@@ -121,7 +99,7 @@ namespace RollConcept.Tests
             Thread.Sleep(1000);
             GameFixture.Xdo("keyup d");
             Assert.True(ball.Position.X > start + 1, ball.Position.ToString());
-            Assert.True(System.Math.Abs(ball.Position.Y - 2.625f) < 0.1f, ball.Position.ToString());
+            Assert.True(Math.Abs(ball.Position.Y - 2.625f) < 0.1f, ball.Position.ToString());
 
             // Without gravity the jump keeps its speed; with it the ball turns back down.
             GameFixture.Xdo("keydown Shift_L");
@@ -157,7 +135,7 @@ namespace RollConcept.Tests
             GameFixture.WaitFor(() => ball.Position.Y < rest.Y - 2 && ball.LinearVelocity.Length() < 0.5f, 5);
             Assert.NotNull(GameFixture.Field<object>(Resources.playingState, "fixedMouseJoint"));
             GameFixture.Xdo("mouseup 1");
-            GameFixture.WaitFor(() => ball.LinearVelocity.Length() < 0.05f && System.Math.Abs(ball.Position.Y - rest.Y) < 0.05f, 10);
+            GameFixture.WaitFor(() => ball.LinearVelocity.Length() < 0.05f && Math.Abs(ball.Position.Y - rest.Y) < 0.05f, 10);
             Assert.Null(GameFixture.Field<object>(Resources.playingState, "fixedMouseJoint"));
         }
 
@@ -178,6 +156,34 @@ namespace RollConcept.Tests
             Assert.Single(popups);
             GameFixture.WaitFor(() => popups.Count == 0, 5);
             Assert.InRange(shown.Elapsed.TotalSeconds, 0.9, 2);
+        }
+
+        private Body StartPlayOnShippedFloor()
+        {
+            File.Copy(game.ShippedLevel, "test.txt", true);
+            game.Press("space");
+            GameFixture.WaitFor(() => StateManager.currentState == Resources.playingState, 5);
+            Body ball = GameFixture.Field<Body>(Resources.playingState, "circleBody");
+            // The floor's top is at 200 px, 3.125 m; the ball's radius is 0.5 m.
+            GameFixture.WaitFor(() => ball.LinearVelocity.Length() < 0.05f && Math.Abs(ball.Position.Y - 2.625f) < 0.05f, 10);
+            return ball;
+        }
+
+        private List<LevelShape> OpenEditorIn(string mode)
+        {
+            game.Press("Control_L");
+            GameFixture.WaitFor(() => StateManager.currentState == Resources.editState, 5);
+            if (EditMode() != mode)
+            {
+                game.Press("Shift_L");
+            }
+            Assert.Equal(mode, EditMode());
+            return GameFixture.Field<List<LevelShape>>(Resources.editState, "levelShapes");
+        }
+
+        private static string EditMode()
+        {
+            return GameFixture.Field<object>(Resources.editState, "currentType").ToString();
         }
     }
 }
