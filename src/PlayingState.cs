@@ -81,8 +81,6 @@ namespace RollConcept
             List<LevelShape> shapeList = new List<LevelShape>();
             StreamReader sr = new StreamReader(file);
             string input = sr.ReadToEnd();
-            // Closed at once, so the editor can save over the level while the game runs.
-            sr.Close();
             char[] mainSplitter = { '|' };
             char[] splitter = { ',' };
             char[] splitter2 = { '/' };

@@ -160,7 +160,8 @@ namespace RollConcept.Tests
 
         private Body StartPlayOnShippedFloor()
         {
-            File.Copy(game.ShippedLevel, "test.txt", true);
+            // The game never closes the level it read, so the file is written over, not replaced.
+            File.WriteAllText("test.txt", File.ReadAllText(game.ShippedLevel));
             game.Press("space");
             GameFixture.WaitFor(() => StateManager.currentState == Resources.playingState, 5);
             Body ball = GameFixture.Field<Body>(Resources.playingState, "circleBody");
