@@ -1,5 +1,4 @@
 // Stands in for Farseer Physics, which NuGet does not serve: only the members RollConcept calls.
-using System;
 using Microsoft.Xna.Framework;
 using FarseerPhysics.Common;
 using FarseerPhysics.Dynamics;
@@ -89,8 +88,7 @@ namespace FarseerPhysics.Collision.Shapes
 
         internal override AABB ComputeAABB(Body body)
         {
-            Vertices world = new Vertices(Array.ConvertAll(Vertices.ToArray(), body.GetWorldPoint));
-            return world.GetCollisionBox();
+            return new Vertices(Vertices.ConvertAll(body.GetWorldPoint)).GetCollisionBox();
         }
     }
 }
