@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FarseerPhysics.Collision.Shapes;
+using FarseerPhysics.Common;
 
 namespace FarseerPhysics.Dynamics
 {
@@ -100,7 +101,7 @@ namespace FarseerPhysics.Dynamics
         internal void ApplyImpulse(Vector2 impulse, Vector2 offset)
         {
             LinearVelocity += impulse * InverseMass;
-            AngularVelocity += InverseInertia * (offset.X * impulse.Y - offset.Y * impulse.X);
+            AngularVelocity += InverseInertia * Vertices.Cross(offset, impulse);
         }
 
         internal static Vector2 Rotate(Vector2 vector, float angle)
