@@ -100,14 +100,14 @@ namespace RollConcept
 
         /// <summary>
         /// Returns the point toTravel units from MoveFrom along Direction. Direction (3,4) has
-        /// length 5, so toTravel 4 gives MoveFrom + (2.4, 3.2). Direction must be at least 1 long,
-        /// because the length is truncated to an int and then used as the divisor.
+        /// length 5, so toTravel 4 gives MoveFrom + (2.4, 3.2). Direction must not be of zero length,
+        /// because the length is the divisor.
         /// </summary>
         public static Vector2 distanceToPoint(Vector2 MoveFrom, Vector2 Direction, int toTravel)
         {
             Vector2 mTo = new Vector2(MoveFrom.X + Direction.X, MoveFrom.Y + Direction.Y);
 
-            float distance = (int)Math.Sqrt(Math.Pow(MoveFrom.X - (mTo.X), 2) + Math.Pow(MoveFrom.Y - (mTo.Y), 2));
+            float distance = (float)Math.Sqrt(Math.Pow(MoveFrom.X - (mTo.X), 2) + Math.Pow(MoveFrom.Y - (mTo.Y), 2));
             float xDiff = MoveFrom.X - mTo.X;
             float yDiff = MoveFrom.Y - mTo.Y;
             float magic = -1 * (toTravel / distance);

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace RollConcept.Tests
@@ -88,6 +89,21 @@ namespace RollConcept.Tests
             game.Click(95, 712, 3);
             GameFixture.WaitFor(() => shapes.Count == before + 2, 5);
             Assert.Equal(new[] { new Vector2(400, 700), new Vector2(250, 800), new Vector2(100, 700) }, shapes[before + 1].vertices);
+
+            // A curve shorter than its 32 steps still gets its strip 4 px to each side.
+            game.Press("Shift_L");
+            game.Click(1000, 300);
+            game.Click(1025, 300);
+            game.Click(1000, 280);
+            game.Click(1025, 280);
+            BCurve curve = GameFixture.Field<LevelShape>(Resources.editState, "temporaryShape").curve;
+            GameFixture.WaitFor(() => curve.handle2 != Vector2.Zero, 5);
+            VertexPositionColor[] points = CurveHelper.bezierCurve(curve.pos1, curve.pos2, curve.handle1, curve.handle2);
+            VertexPositionColor[] strip = CurveHelper.curveToStrip(points);
+            for (int i = 0; i < strip.Length; i++)
+            {
+                Assert.InRange(Vector3.Distance(strip[i].Position, points[i / 2].Position), 3.99f, 4.01f);
+            }
         }
 
         [Fact]
