@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FarseerPhysics.Common;
 using System.IO;
+using System.Globalization;
 
 namespace RollConcept
 {
@@ -57,10 +58,10 @@ namespace RollConcept
             writer.Write(levelShapes.Count);
             foreach (LevelShape item in levelShapes)
             {
-                writer.Write("|" + item.position.X +","+ item.position.Y + "," + item.vertices.Count + ",");
+                writer.Write("|" + item.position.X.ToString(CultureInfo.InvariantCulture) +","+ item.position.Y.ToString(CultureInfo.InvariantCulture) + "," + item.vertices.Count + ",");
                 foreach (Vector2 vert in item.vertices)
                 {
-                    writer.Write(vert.X+":"+vert.Y+"/");
+                    writer.Write(vert.X.ToString(CultureInfo.InvariantCulture)+":"+vert.Y.ToString(CultureInfo.InvariantCulture)+"/");
                 }
             }
 

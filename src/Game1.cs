@@ -76,6 +76,10 @@ namespace RollConcept
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Update(GameTime gameTime)
         {
+            //Set the delta (time between each frame in seconds and 60fps delta)
+            Resources.delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            Resources.deltaFps = Resources.delta * 60.0f;
+
             //Check for states
             StateManager.Update(gameTime);
             //Update all particles
@@ -83,11 +87,6 @@ namespace RollConcept
             //Update all popups
             Notifications.Update();
 
-            //Set the delta (time between each frame in seconds and 60fps delta)
-            Resources.delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            // These are written after states, particles and popups have updated, so those read the
-            // previous frame's value. On the very first Update they read zero.
-            Resources.deltaFps = Resources.delta * 60.0f;
             //Write FPS in title
             Window.Title = "RollConcept - " + (1.0f / Resources.delta).ToString() + " FPS";
 

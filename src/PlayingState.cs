@@ -12,6 +12,7 @@ using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Dynamics.Joints;
 using FarseerPhysics.Factories;
 using System.IO;
+using System.Globalization;
 
 namespace RollConcept
 {
@@ -81,6 +82,7 @@ namespace RollConcept
             List<LevelShape> shapeList = new List<LevelShape>();
             StreamReader sr = new StreamReader(file);
             string input = sr.ReadToEnd();
+            sr.Close();
             char[] mainSplitter = { '|' };
             char[] splitter = { ',' };
             char[] splitter2 = { '/' };
@@ -101,15 +103,15 @@ namespace RollConcept
                 sCont = mainContent[i].Split(splitter);
                 vertCont = sCont[3].Split(splitter2);
                 Vector2 pos;
-                pos = new Vector2((float)Convert.ToDouble(sCont[0]), (float)Convert.ToDouble(sCont[1]));
+                pos = new Vector2((float)Convert.ToDouble(sCont[0], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sCont[1], CultureInfo.InvariantCulture));
                 l.position = pos;
                 for (int e = 0; e < Convert.ToInt32(sCont[2]); e++)
                 {
                     string[] split;
                     Vector2 Vertex;
                     split = vertCont[e].Split(splitter1);
-                    Vertex.X = (float)Convert.ToDouble(split[0]);
-                    Vertex.Y = (float)Convert.ToDouble(split[1]);
+                    Vertex.X = (float)Convert.ToDouble(split[0], CultureInfo.InvariantCulture);
+                    Vertex.Y = (float)Convert.ToDouble(split[1], CultureInfo.InvariantCulture);
                     l.vertices.Add(Vertex);
                 }
                 l.CompileTexture();
@@ -321,10 +323,10 @@ namespace RollConcept
            
 
             Color colorr = new Color();
-                // Milliseconds only counts 0 to 999 within each second, so the hue jumps back
-                // every second. Negative sine and cosine values wrap when cast to byte.
-                colorr.R = (byte)(Math.Sin(gameTime.TotalGameTime.Milliseconds * 0.001f) * 155);
-                colorr.G = (byte)(Math.Cos(gameTime.TotalGameTime.Milliseconds * 0.001f) * 155);
+                // The hue follows the total game time in seconds. Negative sine and cosine values
+                // wrap when cast to byte.
+                colorr.R = (byte)(Math.Sin(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
+                colorr.G = (byte)(Math.Cos(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
                 colorr.A = (byte)255;
                 // A particle is added on every drawn frame.
                 ParticleManager.AddParticle(new TrailParticle(circleBody.Position * MeterInPixels, circleBody.LinearVelocity / 4f, colorr));

@@ -40,7 +40,7 @@ namespace RollConcept
         public static AssetCreator Assets;
 
         /// <summary>
-        /// delta is the seconds of the last Update. deltaFps is the same span in 60-fps frames, so
+        /// delta is the seconds since the last Update. deltaFps is the same span in 60-fps frames, so
         /// 1/256 s gives about 0.234.
         /// </summary>
         public static float delta;

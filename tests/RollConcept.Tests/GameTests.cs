@@ -176,8 +176,7 @@ namespace RollConcept.Tests
 
         private Body StartPlayOnShippedFloor()
         {
-            // The game never closes the level it read, so the file is written over, not replaced.
-            File.WriteAllText("test.txt", File.ReadAllText(game.ShippedLevel));
+            File.Copy(game.ShippedLevel, "test.txt", true);
             game.Press("space");
             GameFixture.WaitFor(() => StateManager.currentState == Resources.playingState, 5);
             Body ball = GameFixture.Field<Body>(Resources.playingState, "circleBody");
