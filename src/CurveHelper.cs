@@ -20,7 +20,7 @@ namespace RollConcept
             VertexPositionColor[] vList = new VertexPositionColor[SUBDIVISIONS + 1];
             for (int i = 0; i < SUBDIVISIONS + 1; ++i)
             {
-                float t = i * (1.0f / (float)SUBDIVISIONS);
+                float t = i * (1.0f / SUBDIVISIONS);
                 // Cubic Bézier in Bernstein form: (1-t)³·start + 3t(1-t)²·c1 + 3t²(1-t)·c2 +
                 // t³·end.
                 vList[i] = new VertexPositionColor(new Vector3(
@@ -43,8 +43,8 @@ namespace RollConcept
             // range.
             VertexPositionColor[] returnList = new VertexPositionColor[curve.Length * 2];
 
-            VertexPositionColor[] LESide = new VertexPositionColor[curve.Length];
-            VertexPositionColor[] SESide = new VertexPositionColor[curve.Length];
+            VertexPositionColor[] leftSide = new VertexPositionColor[curve.Length];
+            VertexPositionColor[] rightSide = new VertexPositionColor[curve.Length];
 
 
             for (int i = 0; i < curve.Length; i++)
@@ -60,9 +60,9 @@ namespace RollConcept
 
                     // THICKNESS / 2 is integer division, giving 4 units from the curve on each
                     // side.
-                    LESide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, THICKNESS / 2)
+                    leftSide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, THICKNESS / 2)
                         , 0), CurveHelper.UNLIT);
-                    SESide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, -THICKNESS / 2)
+                    rightSide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, -THICKNESS / 2)
                         , 0), CurveHelper.UNLIT);
                 }
                 else //The last point's perpendicular point is taken by using an earlier curve point
@@ -71,9 +71,9 @@ namespace RollConcept
                     Vector2 p1 = new Vector2(curve[i - 1].Position.X, curve[i - 1].Position.Y);
                     Vector2 p2 = perpendicularPoint(p0, p1);
 
-                    LESide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, -THICKNESS / 2)
+                    leftSide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, -THICKNESS / 2)
                         , 0), CurveHelper.UNLIT);
-                    SESide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, THICKNESS / 2)
+                    rightSide[i] = new VertexPositionColor(new Vector3(distanceToPoint(p0, p2, THICKNESS / 2)
                         , 0), CurveHelper.UNLIT);
                 }
             }
@@ -81,8 +81,8 @@ namespace RollConcept
             //Triangle strip is created from perpendicular points of the curve
             for (int i = 0; i < curve.Length; ++i)
             {
-                returnList[i * 2] = SESide[i];
-                returnList[i * 2 + 1] = LESide[i];
+                returnList[i * 2] = rightSide[i];
+                returnList[i * 2 + 1] = leftSide[i];
             }
             return returnList;
         }
@@ -110,11 +110,11 @@ namespace RollConcept
             float distance = (float)Math.Sqrt(Math.Pow(MoveFrom.X - (mTo.X), 2) + Math.Pow(MoveFrom.Y - (mTo.Y), 2));
             float xDiff = MoveFrom.X - mTo.X;
             float yDiff = MoveFrom.Y - mTo.Y;
-            float magic = -1 * (toTravel / distance);
+            float scale = -1 * (toTravel / distance);
 
 
-            xDiff *= magic;
-            yDiff *= magic;
+            xDiff *= scale;
+            yDiff *= scale;
             return new Vector2(MoveFrom.X + xDiff, MoveFrom.Y + yDiff);
         }
         #endregion
