@@ -11,15 +11,15 @@ namespace RollConcept
     public class Background
     {
         List<BackgroundTile> bgTiles = new List<BackgroundTile>();
-        List<BackgroundTile> tiles = new List<BackgroundTile>();
-        List<BackgroundTile> tiles1 = new List<BackgroundTile>();
-        Texture2D t;
+        List<BackgroundTile> farTiles = new List<BackgroundTile>();
+        List<BackgroundTile> nearTiles = new List<BackgroundTile>();
+        Texture2D blank;
         public Background()
         {
             // A 1x1 white texture tinted by the draw colour lets every rectangle and border be
             // drawn from one texture.
-            t = new Texture2D(Resources.device, 1, 1);
-            t.SetData(new Color[] { Color.White });
+            blank = new Texture2D(Resources.device, 1, 1);
+            blank.SetData(new Color[] { Color.White });
             Initiate();
         }
 
@@ -39,7 +39,7 @@ namespace RollConcept
                         ;
                     // Each channel is offset by -5 to 4, giving a border between 15 and 26 that
                     // differs only slightly from the fill.
-                    bgTile.borderColor = new Color(rand + Resources.gameRandom.Next(-5, 5), rand + Resources.gameRandom.Next(-5, 5), rand + Resources.gameRandom.Next(-5, 5)) { A = (byte)255 };            
+                    bgTile.borderColor = new Color(rand + Resources.gameRandom.Next(-5, 5), rand + Resources.gameRandom.Next(-5, 5), rand + Resources.gameRandom.Next(-5, 5)) { A = 255 };            
                     bgTile.color = bgColor;
                     bgTiles.Add(bgTile);
                 }
@@ -55,7 +55,7 @@ namespace RollConcept
                 // Positions span twice the area in each direction so the layer still covers the
                 // screen after the parallax offset moves it.
                 bgTile.rectangle = new Rectangle(Resources.gameRandom.Next(-1440, 1440), Resources.gameRandom.Next(-900, 900), Resources.gameRandom.Next(20, 70), Resources.gameRandom.Next(20, 70));
-                tiles.Add(bgTile);
+                farTiles.Add(bgTile);
             }
 
             for (int i = 0; i < 200; i++)
@@ -66,7 +66,7 @@ namespace RollConcept
                 bgTile.color = new Color(rand, rand, rand);
                 bgTile.color.A = (byte)Resources.gameRandom.Next(100, 200);
                 bgTile.rectangle = new Rectangle(Resources.gameRandom.Next(-1440, 1440), Resources.gameRandom.Next(-900, 900), Resources.gameRandom.Next(20, 70), Resources.gameRandom.Next(20, 70));
-                tiles1.Add(bgTile);
+                nearTiles.Add(bgTile);
             }
 
         }
@@ -78,24 +78,23 @@ namespace RollConcept
         public void DrawRectangle(Rectangle rect, Color rectColor, Color borderColor, int borderSize, SpriteBatch spriteBatch)
         {
 
-            int bSize = borderSize;
-            spriteBatch.Draw(t, rect, rectColor);
+            spriteBatch.Draw(blank, rect, rectColor);
             // A borderSize of 0 makes all four edges zero-width, so only the fill shows.
-            spriteBatch.Draw(t, new Rectangle(rect.Left, rect.Top, bSize, rect.Height), borderColor);
+            spriteBatch.Draw(blank, new Rectangle(rect.Left, rect.Top, borderSize, rect.Height), borderColor);
 
-            spriteBatch.Draw(t, new Rectangle(rect.Right, rect.Top, bSize, rect.Height), borderColor);
-            spriteBatch.Draw(t, new Rectangle(rect.Left, rect.Top, rect.Width, bSize), borderColor);
+            spriteBatch.Draw(blank, new Rectangle(rect.Right, rect.Top, borderSize, rect.Height), borderColor);
+            spriteBatch.Draw(blank, new Rectangle(rect.Left, rect.Top, rect.Width, borderSize), borderColor);
 
 
-            spriteBatch.Draw(t, new Rectangle(rect.Left, rect.Bottom, rect.Width + bSize, bSize), borderColor);
+            spriteBatch.Draw(blank, new Rectangle(rect.Left, rect.Bottom, rect.Width + borderSize, borderSize), borderColor);
         }
 
         public void DrawBackground(SpriteBatch spriteBatch)
         {
             // Moving by 1% of the camera offset makes this layer seem farthest away; the 5% layer
             // below seems nearer. Camera at (1000, 0) shifts them by -10 and -50 pixels.
-            Matrix parallaxMatrix = Matrix.CreateTranslation(new Vector3(-Resources.cameraPos.X, -Resources.cameraPos.Y, 0) * 0.01f);
-            Matrix parallaxMatrix2 = Matrix.CreateTranslation(new Vector3(-Resources.cameraPos.X, -Resources.cameraPos.Y, 0) * 0.05f);
+            Matrix farParallaxMatrix = Matrix.CreateTranslation(new Vector3(-Resources.cameraPos.X, -Resources.cameraPos.Y, 0) * 0.01f);
+            Matrix nearParallaxMatrix = Matrix.CreateTranslation(new Vector3(-Resources.cameraPos.X, -Resources.cameraPos.Y, 0) * 0.05f);
             // The grid uses no transform, so it stays fixed on screen.
             spriteBatch.Begin();
             foreach (var tile in bgTiles)
@@ -105,14 +104,14 @@ namespace RollConcept
             spriteBatch.End();
 
 
-            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.AnisotropicClamp, null, null, null, parallaxMatrix);
-            foreach (var tile in tiles)
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.AnisotropicClamp, null, null, null, farParallaxMatrix);
+            foreach (var tile in farTiles)
             {
                 DrawRectangle(tile.rectangle, tile.color, tile.color, 0, spriteBatch);
             }
             spriteBatch.End();
-            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.AnisotropicClamp, null, null, null, parallaxMatrix2);
-            foreach (var tile in tiles1)
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.AnisotropicClamp, null, null, null, nearParallaxMatrix);
+            foreach (var tile in nearTiles)
             {
                 DrawRectangle(tile.rectangle, tile.color, Color.Black, 1, spriteBatch);
             }
