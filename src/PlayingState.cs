@@ -47,21 +47,20 @@ namespace RollConcept
 
         void LoadLevelFromTexture(Texture2D texture)
         {
-            Texture2D tex = texture;
-            uint[] data = new uint[tex.Width * tex.Height];
-            tex.GetData(data);
+            uint[] data = new uint[texture.Width * texture.Height];
+            texture.GetData(data);
             // Traces solid pixels of the texture into outline polygons in pixel units.
-            List<Vertices> verts = PolygonTools.CreatePolygon(data, tex.Width, 1f, 1, true, false);
+            List<Vertices> verts = PolygonTools.CreatePolygon(data, texture.Width, 1f, 1, true, false);
             foreach (Vertices vert in verts)
             {
                 // Polygon fixtures must be convex, so each outline is split into convex pieces
                 // first.
                 List<Vertices> vertList = BayazitDecomposer.ConvexPartition(vert);
-                // 0.015625 is 1/64, which turns pixels into metres to match MeterInPixels.
-                Vector2 scaler = new Vector2(0.015625f, 0.015625f);
-                foreach (Vertices vertss in vertList)
+                // Dividing by MeterInPixels turns pixels into metres.
+                Vector2 scaler = new Vector2(1f / MeterInPixels);
+                foreach (Vertices piece in vertList)
                 {
-                    vertss.Scale(ref scaler);
+                    piece.Scale(ref scaler);
                 }
 
                 foreach (var v in vertList)
@@ -84,11 +83,10 @@ namespace RollConcept
             string input = sr.ReadToEnd();
             sr.Close();
             char[] mainSplitter = { '|' };
-            char[] splitter = { ',' };
-            char[] splitter2 = { '/' };
-            char[] splitter1 = { ':' };
-            string[] mainContent;
-            mainContent = input.Split(mainSplitter);
+            char[] fieldSplitter = { ',' };
+            char[] vertexSplitter = { '/' };
+            char[] coordinateSplitter = { ':' };
+            string[] mainContent = input.Split(mainSplitter);
             // A count above the number of '|' sections makes mainContent[i] go out of range, and a
             // non-numeric field makes Convert throw. Neither is caught here.
             int count = Convert.ToInt32(mainContent[0]);
@@ -98,18 +96,13 @@ namespace RollConcept
             {
                 Console.WriteLine("Loading Shape # " + i);
                 LevelShape l = new LevelShape();
-                string[] sCont;
-                string[] vertCont;
-                sCont = mainContent[i].Split(splitter);
-                vertCont = sCont[3].Split(splitter2);
-                Vector2 pos;
-                pos = new Vector2((float)Convert.ToDouble(sCont[0], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sCont[1], CultureInfo.InvariantCulture));
-                l.position = pos;
+                string[] sCont = mainContent[i].Split(fieldSplitter);
+                string[] vertCont = sCont[3].Split(vertexSplitter);
+                l.position = new Vector2((float)Convert.ToDouble(sCont[0], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sCont[1], CultureInfo.InvariantCulture));
                 for (int e = 0; e < Convert.ToInt32(sCont[2]); e++)
                 {
-                    string[] split;
+                    string[] split = vertCont[e].Split(coordinateSplitter);
                     Vector2 Vertex;
-                    split = vertCont[e].Split(splitter1);
                     Vertex.X = (float)Convert.ToDouble(split[0], CultureInfo.InvariantCulture);
                     Vertex.Y = (float)Convert.ToDouble(split[1], CultureInfo.InvariantCulture);
                     l.vertices.Add(Vertex);
@@ -118,7 +111,7 @@ namespace RollConcept
                 shapeList.Add(l);
             }
 
-             Vector2 scaler = new Vector2(0.015625f, 0.015625f);
+             Vector2 scaler = new Vector2(1f / MeterInPixels);
              // A failed partition only skips the collision for that shape. The shape is still
              // passed to LoadLevel below, so it is drawn with nothing to collide against.
              for (int r = 0; r < count; r++)
@@ -322,21 +315,21 @@ namespace RollConcept
             
            
 
-            Color colorr = new Color();
+            Color color = new Color();
                 // The hue follows the total game time in seconds. Negative sine and cosine values
                 // wrap when cast to byte.
-                colorr.R = (byte)(Math.Sin(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
-                colorr.G = (byte)(Math.Cos(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
-                colorr.A = (byte)255;
+                color.R = (byte)(Math.Sin(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
+                color.G = (byte)(Math.Cos(gameTime.TotalGameTime.TotalMilliseconds * 0.001f) * 155);
+                color.A = 255;
                 // A particle is added on every drawn frame.
-                ParticleManager.AddParticle(new TrailParticle(circleBody.Position * MeterInPixels, circleBody.LinearVelocity / 4f, colorr));
+                ParticleManager.AddParticle(new TrailParticle(circleBody.Position * MeterInPixels, circleBody.LinearVelocity / 4f, color));
             
 
             spriteBatch.Draw(Resources.circleSprite, circlePos, null, new Color(225, 225, 225), rotation, origin, 1f, SpriteEffects.None, 0);
             // The three layers turn at full, 20% and 60% of the body's rotation, so they appear to
             // spin at different speeds.
             spriteBatch.Draw(Resources.circleSprite_1, circlePos, null, new Color(225, 225, 225), rotation * 0.20f, origin, 1f, SpriteEffects.None, 0);
-            spriteBatch.Draw(Resources.circleSprite_2, circlePos, null, colorr, rotation * 0.60f, origin, 1f, SpriteEffects.None, 0);
+            spriteBatch.Draw(Resources.circleSprite_2, circlePos, null, color, rotation * 0.60f, origin, 1f, SpriteEffects.None, 0);
 
             spriteBatch.Draw(Resources.box, (boxBody.Position * MeterInPixels), null, new Color(255, 255, 255), boxBody.Rotation, new Vector2(Resources.box.Width / 2, Resources.box.Height / 2), 1f, SpriteEffects.None, 0);
             testLevel.DrawLevel(spriteBatch);
