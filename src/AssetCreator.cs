@@ -165,13 +165,13 @@ namespace RollConcept
                     verticesArrayList[i][3 * j + 2].Position = new Vector3(decomposed[i].NextVertex(j + 1), 0);
                     Vector2 first = decomposed[i][0];
                     Vector2 second = decomposed[i].NextVertex(j);
-                    Vector2 thirth = decomposed[i].NextVertex(j + 1);
+                    Vector2 third = decomposed[i].NextVertex(j + 1);
                     Console.WriteLine(first.ToString());
                     Console.WriteLine(second.ToString());
-                    Console.WriteLine(thirth.ToString());
+                    Console.WriteLine(third.ToString());
                     verticesArrayList[i][3 * j].TextureCoordinate = first * materialScale;
                     verticesArrayList[i][3 * j + 1].TextureCoordinate = second * materialScale;
-                    verticesArrayList[i][3 * j + 2].TextureCoordinate = thirth * materialScale;
+                    verticesArrayList[i][3 * j + 2].TextureCoordinate = third * materialScale;
 
                     verticesArrayList[i][3 * j].Color = verticesArrayList[i][3 * j + 1].Color =
                         verticesArrayList[i][3 * j + 2].Color = color;

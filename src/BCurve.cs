@@ -6,7 +6,7 @@ namespace RollConcept
 {
 
     /// <summary>
-    /// A bezier curve class that manages the positions of its points and converts it to FPhysics Vertices that it uses to create level geometry.
+    /// A bezier curve class that manages the positions of its points and converts it to Farseer Physics Vertices that it uses to create level geometry.
     /// </summary>
     public class BCurve
     {

@@ -30,12 +30,12 @@ namespace RollConcept
 
         public void CompileTexture()
         {
-            Color tintS = new Color();
+            Color tint = new Color();
             // One random grey value goes into R, G and B so the tint stays neutral; alpha is from
             // 200 to 254 because the upper bound of Next is exclusive.
-            tintS.R = tintS.G = tintS.B = (byte)Resources.gameRandom.Next(55, 200);
-            tintS.A = (byte)Resources.gameRandom.Next(200, 255);
-            texture = Resources.Assets.TextureFromVertices(vertices, AssetCreator.MaterialType.Squares, tintS, 0.5f);
+            tint.R = tint.G = tint.B = (byte)Resources.gameRandom.Next(55, 200);
+            tint.A = (byte)Resources.gameRandom.Next(200, 255);
+            texture = Resources.Assets.TextureFromVertices(vertices, AssetCreator.MaterialType.Squares, tint, 0.5f);
         }
 
         public void DrawShape(SpriteBatch spriteBatch)

@@ -33,7 +33,7 @@ namespace RollConcept
             // Movement scales with frame time, but the drag and fading below run at most once
             // every 1/60 s.
             position += velocity * Resources.deltaFps;
-            if (timeD > 0.01666666679084301)
+            if (timeD >= 1f / 60f)
             {
                 velocity *= airResistance;
                 timeD = 0f;

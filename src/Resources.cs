@@ -16,7 +16,7 @@ namespace RollConcept
         public static Texture2D circleSprite_1;
         public static Texture2D circleSprite_2;
         public static Texture2D groundSprite;
-        public static Microsoft.Xna.Framework.Graphics.Texture2D popupTexture2;
+        public static Texture2D popupTexture2;
         public static Texture2D trailParticle;
         public static Texture2D cursor;
         public static Texture2D selector;
@@ -69,7 +69,7 @@ namespace RollConcept
             notificationFont = game.Content.Load<SpriteFont>("notificationFont");
             
             Viewport viewport = device.Viewport;
-            screenCenter = new Vector2(viewport.Width / 2f, device.Viewport.Height / 2f);
+            screenCenter = new Vector2(viewport.Width / 2f, viewport.Height / 2f);
 
             content = game.Content;
 
