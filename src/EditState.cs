@@ -115,8 +115,7 @@ namespace RollConcept
                 }
                 temporaryShape = new LevelShape();
             }
-            KeyboardState keyboardState = Keyboard.GetState();
-            if (keyboardState.IsKeyDown(Keys.L) && oldKeyboard.IsKeyUp(Keys.L))
+            if (keyboard.IsKeyDown(Keys.L) && oldKeyboard.IsKeyUp(Keys.L))
             {
                 SaveLevel();
             }
@@ -193,17 +192,14 @@ namespace RollConcept
             }
             else if (currentType == EditType.Curve)
             {
+                temporaryShape.curve.Update(editCamera.Pos, oldMouse, mouseX, mouseY);
+
+                if (Mouse.GetState().RightButton == ButtonState.Pressed && oldMouse.RightButton == ButtonState.Released)
                 {
-
-                    temporaryShape.curve.Update(editCamera.Pos, oldMouse, mouseX, mouseY);
-
-                    if (Mouse.GetState().RightButton == ButtonState.Pressed && oldMouse.RightButton == ButtonState.Released)
-                    {
-                        currentType = EditType.Curve_End;
-                        // This shares the curve's own list; Curve_End adds points to it, which is
-                        // fine because the curve is not updated again for this shape.
-                        temporaryShape.vertices = temporaryShape.curve.vertices;
-                    }
+                    currentType = EditType.Curve_End;
+                    // This shares the curve's own list; Curve_End adds points to it, which is
+                    // fine because the curve is not updated again for this shape.
+                    temporaryShape.vertices = temporaryShape.curve.vertices;
                 }
             }
             else if (currentType == EditType.Curve_End)
@@ -251,22 +247,22 @@ namespace RollConcept
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            string gameType = "";
+            string typeName = "";
             switch (currentType)
             {
                 case EditType.Curve:
                     {
-                        gameType = "Curve";
+                        typeName = "Curve";
                         break;
                     }
                 case EditType.Curve_End:
                     {
-                        gameType = "Curve - End";
+                        typeName = "Curve - End";
                         break;
                     }
                 case EditType.Polygon:
                     {
-                        gameType = "Polygon";
+                        typeName = "Polygon";
                         break;
                     }
                 default:
@@ -277,7 +273,7 @@ namespace RollConcept
             // The mode label is drawn in its own batch without the camera transform so it stays
             // fixed on screen.
             spriteBatch.Begin();
-            spriteBatch.DrawString(Resources.gameFont, gameType, Vector2.Zero, Color.White); 
+            spriteBatch.DrawString(Resources.gameFont, typeName, Vector2.Zero, Color.White); 
             spriteBatch.End();
 
             spriteBatch.Begin(SpriteSortMode.Deferred, null, SamplerState.LinearClamp, null, null, null, editCamera.Transform);
